@@ -1,0 +1,39 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+[Serializable]
+public class FramesPerSecond : MonoBehaviour
+{
+    public float updateInterval;
+    private float accum;
+    private int frames;
+    private float timeleft;
+    public FramesPerSecond()
+    {
+        this.updateInterval = 0.5f;
+    }
+    public virtual void Start()
+    {
+        this.timeleft = this.updateInterval;
+    }
+    public virtual void Update()
+    {
+        this.timeleft -= Time.deltaTime;
+        // Scales each instantaneous rate by timeScale, so paused or slowed time lowers the
+        // reading. The result is an average of per-frame rates, not frames divided by time.
+        this.accum += Time.timeScale / Time.deltaTime;
+        ++this.frames;
+        // Fires when timeleft is zero or below, so each reading covers at least one
+        // updateInterval.
+        if(!(this.timeleft > 0))
+        {
+            ((TextMesh)(GetComponent(typeof(TextMesh)))).text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, ((accum / this.frames)).ToString("f2")), "fps");
+            this.timeleft = this.updateInterval;
+            this.accum = 0;
+            this.frames = 0;
+        }
+    }
+    public virtual void Main()
+    {
+    }
+}
