@@ -717,6 +717,7 @@ public class CarCrashMain : MonoBehaviour
 	void StartVoiceOver(int index)
 	{
 		UnmuteAllVoiceOvers();
+		voiceOverAudioSources[index].Play();
 	}
 
 	void MuteAllAudio()
