@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -117,5 +119,26 @@ public class JobTests : ExhibitTest
 		Assert.Equal("2", Text(timecode));
 		Step(KeyCode.F);
 		Assert.False(fps.activeSelf || timecode.activeSelf);
+	}
+
+	[Fact]
+	public void TheRigGetsOneAtAStartAndZeroAtAReset()
+	{
+		var rig = Process.Start(new ProcessStartInfo("socat", "-u PTY,link=COM5,raw,echo=0 STDOUT") { RedirectStandardOutput = true });
+		try
+		{
+			for (var tries = 0; !File.Exists("COM5") && tries < 100; tries++)
+				Thread.Sleep(50);
+			Step();
+			Assert.Contains("Port is open", console.ToString());
+			Step(KeyCode.PageDown);
+			Step(KeyCode.PageUp);
+			Thread.Sleep(1000);
+		}
+		finally
+		{
+			rig.Kill();
+		}
+		Assert.Equal("10", rig.StandardOutput.ReadToEnd());
 	}
 }
