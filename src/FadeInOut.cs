@@ -9,7 +9,7 @@ public class FadeInOut : MonoBehaviour
     public FadeInOut()
     {
         this.fadeSpeed = 0.4f;
-        this.alpha = 1f;
+        this.alpha = 0f;
     }
     public virtual void Start()
     {
@@ -33,8 +33,8 @@ public class FadeInOut : MonoBehaviour
         var col = 0;
         var component = transform.renderer.material;
         var color = component.color;
-        // Starts fully transparent, even though the field alpha starts at 1. The first FadeIn or
-        // FadeOut step continues from the field's value.
+        // Starts fully transparent, as the field alpha does, so the first FadeIn or FadeOut step
+        // continues from there.
         color.a = col;
         transform.renderer.material.color = color;
     }
