@@ -971,11 +971,11 @@ public class CarCrashMain : MonoBehaviour
 			return;
 		
 		// Decrement & update the HUD year
-		int tmpInt = int.Parse(hudText);
+		int year = int.Parse(hudText);
 		// Each call lowers the year by one, e.g. 1985 becomes 1984, until the text reads 1981.
 		// Non-numeric text makes int.Parse throw.
-		tmpInt--;
-		hud.GetComponent<TextMesh>().text = string.Empty + tmpInt;
+		year--;
+		hud.GetComponent<TextMesh>().text = string.Empty + year;
 	}
 
 	// Show the Year Of Manufacture
@@ -1033,15 +1033,15 @@ public class CarCrashMain : MonoBehaviour
     	}
 	}
 	
-	public void TurnOffShadows(Transform gameObject)
+	public void TurnOffShadows(Transform objectTransform)
 	{
-		if(gameObject.renderer)
+		if(objectTransform.renderer)
 		{
-			gameObject.renderer.castShadows = false;
-			gameObject.renderer.receiveShadows = false;
+			objectTransform.renderer.castShadows = false;
+			objectTransform.renderer.receiveShadows = false;
 		}
 			
-		foreach(Transform child in gameObject.transform)
+		foreach(Transform child in objectTransform.transform)
 		{
 			TurnOffShadows(child);
     	}
