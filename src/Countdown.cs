@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using Boo.Lang.Runtime;
 using UnityEngine;
 [Serializable]
@@ -75,26 +74,25 @@ public class Countdown : MonoBehaviour
         this.oldCar.transform.Rotate(270, 90, 0);
         this.ring.transform.rotation = this.transform.parent.rotation;
     }
-    public virtual void SetAlpha(GameObject @object, float alpha)
+    public virtual void SetAlpha(GameObject car, float alpha)
     {
         Transform current;
-        // Iterates the direct children of the object's transform, not the object itself, so a
+        // Iterates the direct children of the car's transform, not the car itself, so a
         // renderer on the root object keeps its alpha.
-        var enumerator = (IEnumerator)((global::UnityScript.Lang.UnityRuntimeServices.GetEnumerator(@object.transform)));
+        var enumerator = global::UnityScript.Lang.UnityRuntimeServices.GetEnumerator(car.transform);
         while (enumerator.MoveNext())
         {
             var item = enumerator.Current;
-            if (!((item is Transform)))
+            if (!(item is Transform))
             {
-                item = ((Transform)(RuntimeServices.Coerce(item, typeof(Transform))));
+                item = RuntimeServices.Coerce(item, typeof(Transform));
             }
-            current = ((Transform)(item));
-            if ((current.renderer != null))
+            current = (Transform)item;
+            if (current.renderer != null)
             {
                 // Reading renderer.material gives this renderer its own material instance, so
                 // fading one car does not change others that share the asset.
-                var material = current.renderer.material;
-                var color = material.color;
+                var color = current.renderer.material.color;
                 color.a = alpha;
                 current.renderer.material.color = color;
                 global::UnityScript.Lang.UnityRuntimeServices.Update(enumerator, current);
