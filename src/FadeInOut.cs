@@ -30,12 +30,10 @@ public class FadeInOut : MonoBehaviour
         mesh.normals = newNormals;
         var newUV = new Vector2[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
         mesh.uv = newUV;
-        var col = 0;
-        var component = transform.renderer.material;
-        var color = component.color;
+        var color = transform.renderer.material.color;
         // Starts fully transparent, as the field alpha does, so the first FadeIn or FadeOut step
         // continues from there.
-        color.a = col;
+        color.a = 0;
         transform.renderer.material.color = color;
     }
     public virtual void Update()
@@ -44,8 +42,7 @@ public class FadeInOut : MonoBehaviour
         // At a speed of 0.4 a full fade takes 2.5 seconds.
         this.alpha = this.alpha + this.fadeDir * this.fadeSpeed * Time.deltaTime;
         this.alpha = Mathf.Clamp01(this.alpha);
-        var component = transform.renderer.material;
-        var color = component.color;
+        var color = transform.renderer.material.color;
         color.a = this.alpha;
         transform.renderer.material.color = color;
         // Exact equality works here because Clamp01 returns exactly 0 or 1 at the limits.
