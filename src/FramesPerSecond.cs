@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 [Serializable]
 public class FramesPerSecond : MonoBehaviour
@@ -27,7 +26,7 @@ public class FramesPerSecond : MonoBehaviour
         // updateInterval.
         if(!(this.timeleft > 0))
         {
-            ((TextMesh)(GetComponent(typeof(TextMesh)))).text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, ((accum / this.frames)).ToString("f2")), "fps");
+            ((TextMesh)GetComponent(typeof(TextMesh))).text = (accum / this.frames).ToString("f2") + "fps";
             this.timeleft = this.updateInterval;
             this.accum = 0;
             this.frames = 0;

@@ -7,8 +7,6 @@ namespace Boo.Lang.Runtime
 {
     public static class RuntimeServices
     {
-        public static string op_Addition(string lhs, string rhs) => lhs + rhs;
-
         public static object Coerce(object value, Type toType) =>
             value == null || toType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, toType);
     }
