@@ -171,12 +171,12 @@ public class CarCrashMain : MonoBehaviour
 		// and the demonstration runs without the motion rig.
 		serialPort = new SerialPort("COM5", 9600);
 		Debug.Log(serialPort);
-		Debug.Log((serialPort.IsOpen ? "Port is open" : "Port is closed"));
+		Debug.Log(serialPort.IsOpen ? "Port is open" : "Port is closed");
 		
 		try
 		{
         	serialPort.Open();
-			Debug.Log((serialPort.IsOpen ? "Port is open" : "Port is closed"));
+			Debug.Log(serialPort.IsOpen ? "Port is open" : "Port is closed");
 		}
 		catch (Exception)
         {
